@@ -11,11 +11,22 @@ using System.Windows.Forms;
 internal unsafe partial class Module {
 
     private const int SourceFileOffset = 256;
-    private const int SourcePipeOffset = 260;
-    private const int SourceHasPutBackOffset = 264;
-    private const int SourceWasNewlineOffset = 272;
-    private const int SourcePutBackOffset = 276;
-    private const int SourceCharsReadOffset = 280;
+    private static readonly int SourcePipeOffset = SourceFileOffset + System.IntPtr.Size;
+    private static readonly int SourceHasPutBackOffset = SourcePipeOffset + 4;
+    private static readonly int SourceWasNewlineOffset = SourcePipeOffset + 12;
+    private static readonly int SourcePutBackOffset = SourcePipeOffset + 16;
+    private static readonly int SourceCharsReadOffset = SourcePipeOffset + 20;
+
+    public static _VersionEntry* versionHead;
+    public static _VersionEntry* versionTail;
+    public static int argCount;
+    public static int insertedArgCount;
+    public static int nextArgIndex;
+    public static sbyte* commandLine;
+    public static int noNumEscapes;
+    public static int natReadOrder;
+    public static int showConfig;
+    public static int vaxOrder = System.BitConverter.IsLittleEndian ? 1 : 0;
 
     [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
     public static extern void* malloc(uint size);
@@ -61,6 +72,18 @@ internal unsafe partial class Module {
 
     [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
     public static extern void exit(int code);
+
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int strcmp(sbyte* s1, sbyte* s2);
+
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern double atof(sbyte* s);
+
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int fclose(_iobuf* stream);
+
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int _pclose(_iobuf* stream);
 
     private static int* SourceInt(Source* src, int offset) {
         return (int*)((byte*)src + offset);
@@ -118,6 +141,15 @@ internal unsafe partial class Module {
         return 0;
     }
 
+    public static int FindConfParm(ConfParam** list, int size, sbyte* name, int kind) {
+        for (int i = 0; i < size; i++) {
+            if (strcmp(list[i]->name, name) == 0 && (kind == 4 || list[i]->kind == kind)) {
+                return i;
+            }
+        }
+        return -1;
+    }
+
     public static int HasConfParm(ConfParam** list, int size, sbyte* name) {
         return FindConfParm(list, size, name, 4) == -1 ? 0 : 1;
     }
@@ -133,6 +165,14 @@ internal unsafe partial class Module {
         }
         *value = atoi(s);
         return 1;
+    }
+
+    public static void FClose(_iobuf* f, int isPipe) {
+        if (isPipe != 0) {
+            _pclose(f);
+        } else {
+            fclose(f);
+        }
     }
 
     public static void CloseSource(Source* src) {
@@ -313,6 +353,60 @@ internal unsafe partial class Module {
         b[1] = t;
     }
 
+    /* Reads n values of size bytes into x: binary as they are stored, else as text words. */
+    private static int RawRead(Source* src, byte* x, int size, int n, int binary, int swap, bool real) {
+        sbyte* word = stackalloc sbyte[256];
+        for (byte* p = x; p < x + n * size; p += size) {
+            if (binary != 0) {
+                for (int k = 0; k < size; k++) {
+                    int b = GetCh(src);
+                    if (b == -1) {
+                        return 0;
+                    }
+                    p[k] = (byte)b;
+                }
+                if (swap != 0 && size == 2) {
+                    SwapShort((short*)p);
+                } else if (swap != 0) {
+                    SwapInt32((int*)p);
+                }
+                continue;
+            }
+            SkipWhiteSpace(src);
+            int c = GetCh(src);
+            int i;
+            for (i = 0; i < 255 && c != -1 && isspace(c) == 0; i++) {
+                word[i] = (sbyte)c;
+                c = GetCh(src);
+            }
+            UnGetCh(c, src);
+            word[i] = 0;
+            if (IsNumber(word) == 0) {
+                return 0;
+            }
+            if (real) {
+                *(float*)p = (float)atof(word);
+            } else if (size == 2) {
+                *(short*)p = (short)atoi(word);
+            } else {
+                *(int*)p = atoi(word);
+            }
+        }
+        return 1;
+    }
+
+    public static int RawReadShort(Source* src, short* s, int n, int binary, int swap) {
+        return RawRead(src, (byte*)s, 2, n, binary, swap, false);
+    }
+
+    public static int RawReadInt(Source* src, int* i, int n, int binary, int swap) {
+        return RawRead(src, (byte*)i, 4, n, binary, swap, false);
+    }
+
+    public static int RawReadFloat(Source* src, float* x, int n, int binary, int swap) {
+        return RawRead(src, (byte*)x, 4, n, binary, swap, true);
+    }
+
     public static int ReadShort(Source* src, short* s, int n, int binary) {
         int swap = (vaxOrder != 0 && natReadOrder == 0) ? 1 : 0;
         return RawReadShort(src, s, n, binary, swap);
@@ -326,6 +420,13 @@ internal unsafe partial class Module {
     public static int ReadFloat(Source* src, float* x, int n, int binary) {
         int swap = (vaxOrder != 0 && natReadOrder == 0) ? 1 : 0;
         return RawReadFloat(src, x, n, binary, swap);
+    }
+
+    public static void PrintConfig() {
+        System.Console.WriteLine("natReadOrder = " + natReadOrder);
+        System.Console.WriteLine("noNumEscapes = " + noNumEscapes);
+        System.Console.WriteLine("showConfig = " + showConfig);
+        System.Console.WriteLine("vaxOrder = " + vaxOrder);
     }
 
     public static void Exit(int exitcode) {
@@ -419,9 +520,17 @@ internal unsafe partial class Module {
         return commandLine;
     }
 
+    [System.STAThread]
+    public static int Main(string[] args) {
+        commandLine = (sbyte*)Marshal.StringToHGlobalAnsi(string.Join(" ", args));
+        argCount = args.Length;
+        return WinMain(null, null, commandLine, 1);
+    }
+
     public static int WinMain(HINSTANCE__* hInstance, HINSTANCE__* hPrevInstance, sbyte* lpCmdLine, int nCmdShow) {
         var t = Thread.CurrentThread;
-        t.ApartmentState = ApartmentState.STA;
+        if (t.GetApartmentState() != ApartmentState.STA)
+            t.ApartmentState = ApartmentState.STA;
         
         Application.Run(new FormMainWindow());
 
