@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using OCR;
@@ -49,7 +51,7 @@ public unsafe class ModuleTests {
 
     [Fact]
     public void ReadsATextSource() {
-        Source src = OpenData(System.Text.Encoding.ASCII.GetBytes("# note\n  key=value\nword \n\n z\n"));
+        Source src = OpenData(Encoding.ASCII.GetBytes("# note\n  key=value\nword \n\n z\n"));
         sbyte* s = stackalloc sbyte[256];
         Module.SkipComment(&src);
         Assert.Equal(10, src.charsRead);
@@ -70,33 +72,22 @@ public unsafe class ModuleTests {
     }
 
     [Fact]
-    public void ReadsBigEndianBinaryNumbers() {
-        Source src = OpenData(new byte[] { 1, 2, 0xFF, 0xFE, 1, 2, 3, 4, 0x3F, 0xC0, 0, 0, 0, 1 });
-        short* h = stackalloc short[2];
+    public void ReadsBigEndianBinaryAndTextNumbers() {
+        byte[] binary = { 1, 2, 0xFF, 0xFE, 1, 2, 3, 4, 0x3F, 0xC0, 0, 0 };
+        Source src = OpenData(binary.Concat(Encoding.ASCII.GetBytes("12 -7\n 2.5 x ")).ToArray());
+        short* h = stackalloc short[4];
+        float* x = stackalloc float[2];
         int i;
-        float x;
         Assert.Equal(1, Module.ReadShort(&src, h, 2, 1));
-        Assert.Equal(258, h[0]);
-        Assert.Equal(-2, h[1]);
         Assert.Equal(1, Module.ReadInt(&src, &i, 1, 1));
+        Assert.Equal(1, Module.ReadFloat(&src, x, 1, 1));
+        Assert.Equal(1, Module.ReadShort(&src, h + 2, 2, 0));
+        Assert.Equal(1, Module.ReadFloat(&src, x + 1, 1, 0));
+        Assert.Equal(new short[] { 258, -2, 12, -7 }, new[] { h[0], h[1], h[2], h[3] });
         Assert.Equal(0x01020304, i);
-        Assert.Equal(1, Module.ReadFloat(&src, &x, 1, 1));
-        Assert.Equal(1.5f, x);
-        Assert.Equal(0, Module.ReadInt(&src, &i, 1, 1));
-    }
-
-    [Fact]
-    public void ReadsNumbersWrittenAsText() {
-        Source src = OpenData(System.Text.Encoding.ASCII.GetBytes("12 -7\n 2.5 x"));
-        short* h = stackalloc short[2];
-        int i;
-        float x;
-        Assert.Equal(1, Module.ReadShort(&src, h, 2, 0));
-        Assert.Equal(12, h[0]);
-        Assert.Equal(-7, h[1]);
-        Assert.Equal(1, Module.ReadFloat(&src, &x, 1, 0));
-        Assert.Equal(2.5f, x);
+        Assert.Equal(new[] { 1.5f, 2.5f }, new[] { x[0], x[1] });
         Assert.Equal(0, Module.ReadInt(&src, &i, 1, 0));
+        Assert.Equal(0, Module.ReadInt(&src, &i, 1, 1));
     }
 
     [Fact]
