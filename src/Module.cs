@@ -95,16 +95,15 @@ internal unsafe partial class Module {
 
     public static void Register(sbyte* ver, sbyte* sccs) {
         _VersionEntry* entry = (_VersionEntry*)malloc(12u);
-        sbyte** fields = (sbyte**)entry;
-        fields[0] = (sbyte*)malloc(strlen(ver) + 1u);
-        strcpy(fields[0], ver);
-        fields[1] = (sbyte*)malloc(strlen(sccs) + 1u);
-        strcpy(fields[1], sccs);
-        *(_VersionEntry**)(fields + 2) = null;
+        entry->ver = (sbyte*)malloc(strlen(ver) + 1u);
+        strcpy(entry->ver, ver);
+        entry->sccs = (sbyte*)malloc(strlen(sccs) + 1u);
+        strcpy(entry->sccs, sccs);
+        entry->next = null;
         if (versionTail == null) {
             versionHead = entry;
         } else {
-            *(_VersionEntry**)((sbyte**)versionTail + 2) = entry;
+            versionTail->next = entry;
         }
         versionTail = entry;
     }
