@@ -541,16 +541,16 @@ internal unsafe partial class Module {
     }
 
     public static void UnitSetRange(Unit* unit, int sc, int ec) {
-        ((int*)unit)[0] = sc;
-        ((int*)unit)[1] = ec;
+        unit->startCol = sc;
+        unit->endCol = ec;
     }
 
     public static int UnitStartCol(Unit* unit) {
-        return ((int*)unit)[0];
+        return unit->startCol;
     }
 
     public static int UnitEndCol(Unit* unit) {
-        return ((int*)unit)[1];
+        return unit->endCol;
     }
 
     public static Word* WordInit(Word* word) {
@@ -558,12 +558,12 @@ internal unsafe partial class Module {
     }
 
     public static void WordSetRange(Word* word, int sc, int ec) {
-        ((int*)word)[1] = sc;
-        ((int*)word)[2] = ec;
+        word->startCol = sc;
+        word->endCol = ec;
     }
 
     public static int WordItemCount(Word* word) {
-        return ((int*)word)[0];
+        return word->itemCount;
     }
 
     public static Line* LineInit(Line* line) {
@@ -571,20 +571,20 @@ internal unsafe partial class Module {
     }
 
     public static void LineSetRange(Line* line, int sr, int er) {
-        ((int*)line)[1] = sr;
-        ((int*)line)[2] = er;
+        line->startRow = sr;
+        line->endRow = er;
     }
 
     public static int LineStartRow(Line* line) {
-        return ((int*)line)[1];
+        return line->startRow;
     }
 
     public static int LineEndRow(Line* line) {
-        return ((int*)line)[2];
+        return line->endRow;
     }
 
     public static int LineItemCount(Line* line) {
-        return ((int*)line)[0];
+        return line->itemCount;
     }
     
 }
